@@ -25,16 +25,24 @@ namespace BeldeVel.Tests
             browser.Click("Button1", ("TextBox1", "600999888"));
             Assert.Equal(new[] { "600999888", "Lucía Pérez" }, browser.Row("Lucía Pérez")[3..]);
 
-            string borrar = browser.Link("Lucía Pérez", "BorrarDestinatarios.aspx");
-            browser.Open(borrar);
-            Assert.Equal(new[] { row[2], "600999888", "Lucía Pérez" }, browser.Row("Lucía Pérez"));
+            Assert.Equal(new[] { row[2], "600999888", "Lucía Pérez" }, browser.Borrar("Lucía Pérez", "BorrarDestinatarios.aspx", 4));
+            Assert.Equal("TablaDestinatarios.aspx", browser.Page);
+        }
+
+        // A destinatario without número and/or nombre is not saved; the page says what is missing.
+        [Fact]
+        public void DestinatarioSinNumeroNiNombre()
+        {
+            browser.Open("Destinatarios.aspx");
+            browser.Click("Button1");
+            Assert.Equal("ERROR - No se ha introducido ni un número válido en el campo 'Número' ni un nombre vàlido en el campo 'Nombre'.", browser.Message());
+            browser.Click("Button1", ("TextBox2", "Sin Número"));
+            Assert.Equal("ERROR - No se ha introducido un número válido en el campo Número.", browser.Message());
+            browser.Click("Button1", ("TextBox1", "622000000"), ("TextBox2", ""));
+            Assert.Equal("ERROR - No se ha introducido un nombre válido en el campo Nombre.", browser.Message());
             browser.Click("Button2");
             Assert.Equal("TablaDestinatarios.aspx", browser.Page);
-            Assert.Single(browser.Rows(), cells => cells[4] == "Lucía Pérez");
-            browser.Open(borrar);
-            browser.Click("Button1");
-            Assert.Equal("TablaDestinatarios.aspx", browser.Page);
-            Assert.DoesNotContain(browser.Rows(), cells => cells[4] == "Lucía Pérez");
+            Assert.DoesNotContain(browser.Rows(), cells => cells[3] == "622000000" || cells[4] == "Sin Número");
         }
     }
 }

@@ -72,6 +72,29 @@ namespace BeldeVel.Tests
             return Html;
         }
 
+        // Saves a destinatario through Destinatarios.aspx and gives its id.
+        public string NuevoDestinatario(string nombre)
+        {
+            Open("Destinatarios.aspx");
+            Click("Button1", ("TextBox1", "611000000"), ("TextBox2", nombre));
+            return Link(nombre, "Destinatarios.aspx").Split('=')[1];
+        }
+
+        // Opens the delete page of the row that holds text and gives the row it shows; going back keeps
+        // the row in the list (its column-th cell), confirming removes it.
+        public string[] Borrar(string text, string page, int column)
+        {
+            string borrar = Link(text, page);
+            Open(borrar);
+            string[] shown = Row(text);
+            Click("Button2");
+            Assert.Single(Rows(), cells => cells[column] == text);
+            Open(borrar);
+            Click("Button1");
+            Assert.DoesNotContain(Rows(), cells => cells[column] == text);
+            return shown;
+        }
+
         public string Page => url.PathAndQuery.TrimStart('/');
 
         // Text boxes, hidden fields, ticked check boxes and the selected option of each list.
@@ -81,8 +104,8 @@ namespace BeldeVel.Tests
             foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
             {
                 string type = Attribute(input.Value, "type"), name = Attribute(input.Value, "name");
-                if (name == null || type == "submit" || (type == "checkbox" && !input.Value.Contains("checked"))) continue;
-                fields[name] = Attribute(input.Value, "value") ?? "on";
+                if (name == null || type == "submit" || input.Value.Contains("disabled") || (type == "checkbox" && !input.Value.Contains("checked"))) continue;
+                fields[name] = Attribute(input.Value, "value") ?? (type == "checkbox" ? "on" : "");
             }
             foreach (Match select in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {
