@@ -21,11 +21,9 @@ namespace BeldeVel.Tests
         {
             string root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "start"))) root = Path.GetDirectoryName(root);
-            var info = new ProcessStartInfo(Path.Combine(root, "start")) { RedirectStandardOutput = true };
+            var info = new ProcessStartInfo(Path.Combine(root, "start"));
             info.Environment["BELDEVEL_DB"] = database;
             start = Process.Start(info);
-            start.OutputDataReceived += (s, e) => { };
-            start.BeginOutputReadLine();
             var browser = new Browser();
             for (var until = DateTime.Now.AddMinutes(3); ; Thread.Sleep(1000))
             {
