@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace BeldeVel.Tests
@@ -8,10 +7,10 @@ namespace BeldeVel.Tests
     {
         readonly Browser browser = new Browser();
 
-        void NuevoAviso(string fecha, string hora, string mensaje, string destinatario, params (string, string)[] otros)
+        void NuevoAviso(string fecha, string hora, string mensaje, string destinatario)
         {
             browser.Open("Registro.aspx");
-            browser.Click("Button1", [("TextBoxStartDate", fecha), ("TextBoxStartHour", hora), ("TextBox4", mensaje), ("DropDownList1", destinatario), .. otros]);
+            browser.Click("Button1", ("TextBoxStartDate", fecha), ("TextBoxStartHour", hora), ("TextBox4", mensaje), ("DropDownList1", destinatario));
             Assert.Equal("TablaRegistro.aspx", browser.Page);
         }
 
