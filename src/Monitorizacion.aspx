@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="monitorizacion.aspx.cs" Inherits="BeldeVel.monitorizacion" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Monitorizacion.aspx.cs" Inherits="BeldeVel.monitorizacion" %>
 
 <!DOCTYPE html>
 <html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="WebForm1.aspx.cs" Inherits="BeldeVel.WebForm1" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Registro.aspx.cs" Inherits="BeldeVel.WebForm1" %>
 
 <!DOCTYPE html>
 <html>
