@@ -19,13 +19,12 @@ namespace BeldeVel
                 String idmodificar = EditarRegistro();
                 if (idmodificar == "")
                 {
-                    DateTime fechahora = DateTime.Now;
-                    DateTime dentroDelQuince = fechahora.AddMinutes(5);
+                    DateTime dentroDeCinco = DateTime.Now.AddMinutes(5);
 
                     TextBoxStartDate.Text = DateTime.Now.ToString("yyyy-MM-dd");
-                    TextBoxStartHour.Text = dentroDelQuince.ToString("HH:mm");
+                    TextBoxStartHour.Text = dentroDeCinco.ToString("HH:mm");
 
-                    TextBox5.Text = dentroDelQuince.ToString("HH:mm");
+                    TextBox5.Text = dentroDeCinco.ToString("HH:mm");
                 }
                 if (idmodificar != "")
                 {
