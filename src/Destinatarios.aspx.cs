@@ -51,8 +51,7 @@ namespace BeldeVel
 
                 while (datos.Read())
                 {
-                    String nombr = datos.GetValue(1).ToString();
-                    TextBox1.Text = nombr;
+                    TextBox1.Text = datos.GetValue(1).ToString();
                     TextBox2.Text = (string)datos.GetValue(2);
                 }
                 conn.Close();
