@@ -167,11 +167,10 @@ namespace BeldeVel
         private string EditarRegistro()
         {
             //Recibimos un valor por URL y decodificamos
-            String urlContact;
-            if (Request.QueryString["id"] == null) { urlContact = ""; }
-            else { urlContact = Server.UrlDecode(Request.QueryString["id"]); }
-            String idmodificar = Server.HtmlEncode(urlContact);
-            return idmodificar;
+            String idUrl;
+            if (Request.QueryString["id"] == null) { idUrl = ""; }
+            else { idUrl = Server.UrlDecode(Request.QueryString["id"]); }
+            return Server.HtmlEncode(idUrl);
         }
     }
 }
