@@ -120,9 +120,9 @@ namespace BeldeVel
                 mensajer.Attributes.Add("Style", "Display:none"); //OCULTO EL MENSAJE DE ERROR.
 
             }
-            catch (Exception w)
+            catch (Exception ex)
             {
-                mensajer.InnerText = w.Message;
+                mensajer.InnerText = ex.Message;
 
                 mensajer.Attributes.Add("Style", "Display:block"); //MUESTRO EL MENSAJE DE ERROR.
 
