@@ -14,7 +14,7 @@ namespace BeldeVel.Tests
             Assert.Equal("TablaRegistro.aspx", browser.Page);
         }
 
-        // Jobs 1, 3, 4 and 5: add an aviso from the list, see it listed with its weekday and hour, edit it, delete it.
+        // Add an aviso from the list, see it listed with its weekday and hour, edit it, delete it.
         [Fact]
         public void NuevoEditarYBorrarAviso()
         {
@@ -44,7 +44,7 @@ namespace BeldeVel.Tests
             Assert.Equal("TablaRegistro.aspx", browser.Page);
         }
 
-        // Job 2: the filter keeps the avisos after the given date and hour; "Todos" shows all again; both are needed.
+        // The filter keeps the avisos after the given date and hour; "Todos" shows all again; both are needed.
         [Fact]
         public void FiltrarAvisosPorFecha()
         {

@@ -7,7 +7,7 @@ namespace BeldeVel.Tests
     {
         readonly Browser browser = new Browser();
 
-        // Jobs 6-9: add, list, edit and delete a destinatario through the pages.
+        // Add, list, edit and delete a destinatario through the pages.
         [Fact]
         public void NuevoEditarYBorrarDestinatario()
         {

@@ -7,7 +7,7 @@ namespace BeldeVel.Tests
     {
         readonly Browser browser = new Browser();
 
-        // Jobs 10-13: add, list, edit and delete a monitorización, its destinatario chosen from the list.
+        // Add, list, edit and delete a monitorización, its destinatario chosen from the list.
         [Fact]
         public void NuevaEditarYBorrarMonitorizacion()
         {
